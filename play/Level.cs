@@ -23,8 +23,19 @@ public static class Level {
 		SceneManager.LoadScene(0);
 	}
 
+	/// <summary>
+	/// Runs frames of 1/60 s with the horizontal axis held at axis; jump is pressed on the first.
+	/// </summary>
+	public static void Play(int frames, float axis = 0, bool jump = false) {
+		Input.SetAxis("Horizontal", axis);
+		for (int i = 0; i < frames; i++) {
+			if (i == 0 && jump) Input.PressButton("Jump");
+			Engine.Step(1 / 60f);
+		}
+	}
+
 	static void Build(string map) {
-		string[] parts = map.Replace("\r", "").Split("\n\n", 2);
+		string[] parts = map.Replace("\r", "").TrimEnd().Split("\n\n", 2);
 		string[] rows = parts[0].Split('\n');
 		var texts = new Queue<string>(parts.Length > 1 ? parts[1].Split('\n', System.StringSplitOptions.RemoveEmptyEntries) : new string[0]);
 

@@ -20,12 +20,7 @@ while ((line = System.Console.ReadLine()) != null) {
 		foreach (var shape in Gizmos.drawn) System.Console.WriteLine($"  {shape.shape} {shape.color} {shape.a} {shape.b}");
 		continue;
 	}
-	int frames = int.TryParse(words.Last(), out int n) ? n : 1;
-	Input.SetAxis("Horizontal", words.Contains("right") ? 1 : words.Contains("left") ? -1 : 0);
-	for (int i = 0; i < frames; i++) {
-		if (i == 0 && words.Contains("jump")) Input.PressButton("Jump");
-		Engine.Step(1 / 60f);
-	}
+	Level.Play(int.TryParse(words.Last(), out int frames) ? frames : 1, words.Contains("right") ? 1 : words.Contains("left") ? -1 : 0, words.Contains("jump"));
 	System.Console.WriteLine(Status());
 }
 return 0;
