@@ -35,7 +35,8 @@ static string Status() {
 		};
 		FireflySwarm swarm = m.transform.Find("Fireflies").GetComponent<FireflySwarm>();
 		parts.Add($"player {m.transform.position} {string.Join(" ", states.Where(s => s.Value).Select(s => s.Key))}");
-		parts.Add($"swarm {swarm.count}{(swarm.gameObject.activeInHierarchy ? "" : " hidden")}, drawn {Graphics.drawn.Count}");
+		parts.Add($"swarm {swarm.count}{(swarm.gameObject.activeInHierarchy ? "" : " hidden")}, drawn {Graphics.drawn.Count}"
+			+ (Graphics.drawn.Count > 0 ? $" about ({Graphics.drawn.Average(d => d.m03):F2}, {Graphics.drawn.Average(d => d.m13):F2})" : ""));
 	}
 	foreach (UITypeText text in Object.FindObjectsOfType<UITypeText>()) parts.Add($"text \"{text.GetComponent<UnityEngine.UI.Text>().text}\"");
 	foreach (LeverManager manager in Object.FindObjectsOfType<LeverManager>()) parts.Add($"fade {manager.transitionImg.color.a:F2}");

@@ -26,7 +26,7 @@ public class FireflySwarm : MonoBehaviour {
 
     private List<Firefly> fireflies;
 
-    private List<Agent> agents;
+    private List<Agent> agents = new List<Agent>();
 
     private List<Matrix4x4> matrices;
 
@@ -93,6 +93,7 @@ public class FireflySwarm : MonoBehaviour {
     void UpdateMovement() {
         foreach (Firefly firefly in fireflies) {
             firefly.MoveRandomly();
+            firefly.Wiggle();
         }
     }
 
@@ -181,6 +182,10 @@ public class FireflySwarm : MonoBehaviour {
                 this.timerMax = Random.Range(1f, 2f);
                 // The target is picked in a box of ±diameter on x and y, with z kept at 0.
                 this.newPosition = RandomVector(swarm.diameter, swarm.diameter, 0);
+                // While there are agents, the box is around a random agent's target.
+                if (swarm.agents.Count > 0) {
+                    this.newPosition += swarm.agents[Random.Range(0, swarm.agents.Count)].targetPos - swarm.target.position;
+                }
             }
         }
 
@@ -196,7 +201,7 @@ public class FireflySwarm : MonoBehaviour {
     }
 
     private class Agent {
-        private Vector3 targetPos;
+        public Vector3 targetPos;
         public Agent(Vector3 targetPos) {
             this.targetPos = targetPos;
             Debug.Log("Agent created!");

@@ -119,9 +119,12 @@ public class FireflySwarmOld : MonoBehaviour {
 
         public void Update() {
             MoveToTarget();
+            MoveLikeSwarm();
+            MoveWiggle();
         }
 
         void MoveToTarget() {
+            this.position = Vector3.MoveTowards(this.position, swarm.target.position + swarm.agentPosition, swarm.targetFollowSpeed * Time.deltaTime);
         }
 
         void MoveRandom() {
