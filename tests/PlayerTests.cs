@@ -1,12 +1,8 @@
 using UnityEngine;
 using Xunit;
-
-// The scripts share the engine's static state, so the tests run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+using static Frames;
 
 public class PlayerTests {
-
-	static PlayerMovement Movement { get { return Object.FindObjectsOfType<PlayerMovement>()[0]; } }
 
 	[Fact]
 	public void WalksFallsAndLandsOnGroundThenStopsAtWalls() {
@@ -54,6 +50,11 @@ public class PlayerTests {
 		Level.Play(60, 1);
 		Assert.True(Movement.isWallSliding);
 		Assert.Equal(Movement.gravityMaxWall, Movement.velocity.y);
+		// The graphics face the wall, slide particles and the slide sound play.
+		var animation = Movement.graphics.GetComponent<PlayerAnimationScript>();
+		Assert.Equal(-1, animation.transform.localScale.x);
+		Assert.True(animation.pSys_Sliding.emission.enabled);
+		Assert.Equal("slide", Movement.GetComponent<AudioSource>().clip.name);
 
 		float x = Movement.transform.position.x;
 		Level.Play(1, 1, jump: true);
@@ -74,5 +75,48 @@ public class PlayerTests {
 		Assert.Equal(4f, platform.transform.position.y, 3);
 		Assert.Equal(4.9f, Movement.transform.position.y, 2);
 		Assert.True(Movement.collisionInfo.IsOnPlatform());
+	}
+
+	[Fact]
+	public void AnimationFollowsTheMovement() {
+		Level.Load(("animate", " P    \n######"));
+		var animation = Movement.graphics.GetComponent<PlayerAnimationScript>();
+		var animator = animation.GetComponent<Animator>();
+		Level.Play(30);
+		Assert.True(animation.pSys_Stomp.isPlaying);
+		Assert.False(animation.pSys_Walking.emission.enabled);
+
+		Level.Play(10, 1);
+		Assert.True(animator.GetBool("IsWalking"));
+		Assert.True(animation.pSys_Walking.emission.enabled);
+		Assert.Equal(1, animation.transform.localScale.x);
+		Level.Play(10, -1);
+		Assert.Equal(-1, animation.transform.localScale.x);
+
+		Assert.False(animation.pSys_Jump.isPlaying);
+		Level.Play(2, jump: true);
+		Assert.True(animation.pSys_Jump.isPlaying);
+		Assert.True(animator.GetBool("IsJumping"));
+		Assert.False(animator.GetBool("IsWalking"));
+
+		animation.PlayDeath();
+		Assert.True(animation.pSys_Death.isPlaying);
+		Assert.False(animation.GetComponent<SpriteRenderer>().enabled);
+	}
+
+	[Fact]
+	public void SoundsForLandingJumpingAndWalking() {
+		Level.Load(("sound", " P    \n######"));
+		AudioSource source = Movement.GetComponent<AudioSource>();
+		Level.Play(30);
+		Assert.Equal("land", source.clip.name);
+		Level.Play(1, jump: true);
+		Assert.Equal("jump", source.clip.name);
+		Assert.True(source.isPlaying);
+		Level.Play(90);
+		Assert.Equal("land", source.clip.name);
+		Level.Play(30, 1);
+		Assert.StartsWith("step", source.clip.name);
+		Assert.True(source.isPlaying);
 	}
 }

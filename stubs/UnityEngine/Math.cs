@@ -132,7 +132,6 @@ namespace UnityEngine {
 
 	public static class Random {
 		static System.Random random = new System.Random();
-		public static void InitState(int seed) { random = new System.Random(seed); }
 		/// <summary>0 to 1, both included.</summary>
 		public static float value { get { return (float)(random.Next() / (double)(int.MaxValue - 1)); } }
 		public static float Range(float minInclusive, float maxInclusive) { return minInclusive + value * (maxInclusive - minInclusive); }
