@@ -32,7 +32,7 @@ namespace UnityEngine {
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
 			Graphics.drawn.Clear();
-			foreach (MonoBehaviour b in Behaviours().Where(b => !b.started)) {
+			foreach (MonoBehaviour b in Behaviours().Where(b => !b.started && b.enabled)) {
 				b.started = true;
 				Send(b, "Start");
 			}
