@@ -113,8 +113,9 @@ public static class Level {
 					case 'M':
 						var music = New("IntroMusic", at);
 						music.AddComponent<AudioSource>();
-						music.AddComponent<PlayIntroMusic>().track1 = Clip("track1", 2);
-						music.GetComponent<PlayIntroMusic>().track2 = Clip("track2", 3);
+						var intro = music.AddComponent<PlayIntroMusic>();
+						intro.track1 = Clip("track1", 2);
+						intro.track2 = Clip("track2", 3);
 						break;
 					case 'o':
 						var old = New("OldSwarm", at).AddComponent<FireflySwarmOld>();
