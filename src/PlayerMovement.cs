@@ -317,13 +317,13 @@ public class PlayerMovement : MonoBehaviour {
 		Vector2 point = Vector2.zero;
 		for (int i=0; i<rayCount; i++) {
 			// Right & Left
-			point.y = boxCollider.bounds.min.y + RAY_PADDING + (boxCollider.bounds.size.y - RAY_PADDING * 2) / (rayCount - 1) * i;
+			point.y = boxCollider.bounds.min.y + RAY_PADDING + (boxCollider.bounds.size.y - RAY_PADDING * 2) / Mathf.Max(rayCount - 1, 1) * i;
 			point.x = boxCollider.bounds.max.x - RAY_PADDING;
 			rays[Direction.right][i].origin = point;
 			point.x = boxCollider.bounds.min.x + RAY_PADDING;
 			rays[Direction.left][i].origin = point;
 			// Up & Down
-			point.x = boxCollider.bounds.min.x + RAY_PADDING + (boxCollider.bounds.size.x - RAY_PADDING * 2) / (rayCount - 1) * i;
+			point.x = boxCollider.bounds.min.x + RAY_PADDING + (boxCollider.bounds.size.x - RAY_PADDING * 2) / Mathf.Max(rayCount - 1, 1) * i;
 			point.y = boxCollider.bounds.max.y - RAY_PADDING;
 			rays[Direction.up][i].origin = point;
 			point.y = boxCollider.bounds.min.y + RAY_PADDING;
@@ -340,7 +340,7 @@ public class PlayerMovement : MonoBehaviour {
 			{ Direction.down, new Ray[RAY_COUNT_MAX] }
 		};
 		// Instantiate all ray directions
-		for (int i=0; i<rayCount; i++) {
+		for (int i=0; i<RAY_COUNT_MAX; i++) {
 			// X Axis
 			rays[Direction.right][i].direction = Vector2.right;
 			rays[Direction.left][i].direction = Vector2.left;
