@@ -66,7 +66,9 @@ public class UITypeText : MonoBehaviour
     public void Reset() {
         StopAllCoroutines();
         isTypingText = false;
+        // The editor also calls Reset when the component is added, before Start finds the text.
+        if (t == null) return;
         t.text = string.Empty;
-        t.color += new Color(0, 0, 0, 1);
+        t.color = new Color(t.color.r, t.color.g, t.color.b, 1);
     }
 }
