@@ -149,6 +149,7 @@ public class FireflySwarm : MonoBehaviour {
             this.size = Random.Range(swarm.fireflySize.x, swarm.fireflySize.y);
             this.position = new Vector2(Random.Range(-3f, 3f), Random.Range(-3f, 3f));
             moveInfo.Randomize(swarm);
+            moveInfo.oldPosition = this.position;
             wiggleInfo.Randomize();
         }
 
