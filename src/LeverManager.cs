@@ -89,7 +89,7 @@ public class LeverManager : MonoBehaviour {
         // Alpha rises by 0.005 every 0.01 s, so the fade takes about 200 steps, roughly 2 s,
         // followed by a further 2 s wait.
         while(transitionImg.color.a < 1) { 
-            this.audio.volume -= 0.1f;
+            this.audio.volume -= 0.005f;
             transitionImg.color += new Color(0, 0, 0, 0.005f);
             yield return new WaitForSeconds(0.01f);
         }
