@@ -27,7 +27,6 @@ public class CameraFollowTarget : MonoBehaviour {
         if (this.target == null) return;
 
         // Set camera size
-        float targetRatio = (float)Screen.width / (float)Screen.height;
         // The orthographic size follows the screen height, so one world unit spans 45 pixels at
         // any resolution.
         Camera.main.orthographicSize = (Screen.height / 90f);

@@ -275,7 +275,6 @@ namespace UnityEngine {
 	}
 
 	public static class Screen {
-		public static int width { get; } = 1280;
 		public static int height { get; } = 720;
 	}
 
