@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class FireflySwarmOld : MonoBehaviour {
     [Header("Count")]
-    [Range(0, 100)]
+    [Range(0, COUNT_MAX)]
     public int count;
     private const int COUNT_MAX = 100;
 
