@@ -19,7 +19,6 @@ namespace UnityEngine {
 	public struct RaycastHit2D {
 		public Collider2D collider;
 		public float distance;
-		public Vector2 point;
 		public Transform transform { get { return collider ? collider.transform : null; } }
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider; }
 	}
@@ -44,7 +43,7 @@ namespace UnityEngine {
 					far = Mathf.Min(far, Mathf.Max((low - o) / d, (high - o) / d));
 				}
 				if (!missed && near <= far && (!hit || near < hit.distance)) {
-					hit = new RaycastHit2D { collider = box, distance = near, point = (Vector3)origin + (Vector3)dir * near };
+					hit = new RaycastHit2D { collider = box, distance = near };
 				}
 			}
 			return hit;
